@@ -53,6 +53,12 @@ public partial class MobAiController : MonoBehaviour {
 
   private bool _mobIsSetToAttack;
 
+  private Vector3 _aiTargetPosition;
+
+  private Vector3 _fallDirection;
+
+  private Vector3 _targetDirection;
+
   void Start ()
   {
     _layerMask = 1 << 9 | 1 << 10;

@@ -27,6 +27,7 @@ public partial class generateSky : MonoBehaviour{
 
     float bilinearValueLeft;
     float bilinearValueRight;
+    List<Vector3> vertex;
 
     void Awake(){
         highMap = new float[gridSize, gridSize];

@@ -24,6 +24,7 @@ public partial class MobController : NetworkBehaviour
     GameObject mobAttackObject;
 
     GameObject objToSpawn;
+    Vector3 targetPosition;
 
     //coisas de AI
     //objeto do gameController

@@ -20,6 +20,7 @@ public partial class baseProjectileBehavior : NetworkBehaviour {
 	public float maxRange;
 	private float traveledDistance;
 	private int shooterID;
+	private Vector3 oldPosition;
 
 	public SphereCollider collider;
 

@@ -1,0 +1,25 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Drives the example as a player would: its commands in, its screen out.
+public class Play
+{
+    public readonly Game game = new Game();
+
+    public Play(int seed = 1) => UnityEngine.Random.InitState(seed);
+
+    public string Do(params string[] commands)
+    {
+        var output = new StringWriter();
+        game.Run(new StringReader(string.Join("\n", commands)), output);
+        return output.ToString();
+    }
+
+    // The value of a line "name: value" of the screen.
+    public string Show(string name) =>
+        Do("show").Split('\n').Select(l => l.TrimEnd('\r')).FirstOrDefault(l => l.StartsWith(name + ": "))?.Substring(name.Length + 2);
+}
