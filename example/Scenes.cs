@@ -31,11 +31,84 @@ static class Scenes
 
     public static void Online()
     {
+        Obj("spectateCamera").AddComponent<Camera>();
+        Obj("ground", null, 0, -0.5f, 0, "Terrain").AddComponent<BoxCollider>().size = new Vector3(200, 1, 200);
+        Obj("startPosition", null, -4, 1, 0).AddComponent<NetworkStartPosition>();
+        Obj("startPosition", null, 4, 1, 0).AddComponent<NetworkStartPosition>();
+        var toyBox = Obj("toyBox", null, 0, 0, 15).AddComponent<toyBoxController>();
+        toyBox._toyBoxAnimator = toyBox.gameObject.AddComponent<Animator>();
+        var assets = Obj("assets");
+        assets.SetActive(false);
+        var spawner = Obj("mobSpawner", null, 0, 30, 20).AddComponent<mobSpawner>();
+        spawner._object = new GameObject[0];
+        var state = Obj("gameStateManager").AddComponent<gameStateManager>();
+        state.spawner = spawner;
+        state.toyBoxController = toyBox;
+        var info = Obj("publicServerInfo").AddComponent<publicServerInfo>();
+        Set(info, "gameState", state);
+        info.gameTime = 5;
     }
 
     static GameObject Player(Transform assets)
     {
-        return Obj("player", assets, tag: "Player");
+        var player = Obj("player", assets, tag: "Player");
+        var manager = player.AddComponent<PlayerManager>();
+        player.AddComponent<CharacterController>();
+        var move = player.AddComponent<playerMove>();
+        Set(move, "playerM", manager);
+        move.moveSpeed = 5;
+        move.horizontalInputName = "Horizontal";
+        move.verticalInputName = "Vertical";
+        manager.playerBody = player.AddComponent<MeshRenderer>();
+        manager.listener = player.AddComponent<AudioListener>();
+
+        var head = Obj("camera", player.transform, 0, 0.6f, 0);
+        manager.playerCamera = head.AddComponent<Camera>();
+        var look = head.AddComponent<playerLook>();
+        look.mouseXInputName = "Mouse X";
+        look.mouseYInputName = "Mouse Y";
+        look.mouseSensitivity = 100;
+        look.minXAxisAngle = -60;
+        look.maxXAxisAngle = 60;
+        look.playerBody = player.transform;
+        var fov = head.AddComponent<simpleFOVonUICam>();
+        fov.mainCam = manager.playerCamera;
+        fov.uiCam = manager.playerUICamera = Obj("uiCamera", head.transform).AddComponent<Camera>();
+
+        var gun = Obj("gun", head.transform, 0.4f, -0.3f, 0.5f).AddComponent<gunController>();
+        gun.sideMarker = Obj("sideMarker", head.transform, 0.4f, -0.3f, 0.5f).transform;
+        gun.aimMarker = Obj("aimMarker", head.transform, 0, -0.2f, 0.5f).transform;
+        gun.baseChargeTime = 0.5f;
+        gun.gunMoveSpeed = 10;
+        gun.camZoomSpeed = 10;
+        manager.gunBarrelsTransform = new[] { Obj("gunBarrel", gun.transform, 0, 0, 0.8f).transform };
+        manager.projectilesPrefabs = new GameObject[0];
+        manager.gunFireEffects = new GameObject[0];
+
+        var cellPhone = Obj("cellPhone", head.transform);
+        var phone = cellPhone.AddComponent<cellPhoneSystem>();
+        Set(gun, "phone", phone);
+        manager.cellPhone = cellPhone;
+        Set(phone, "phoneAnimator", cellPhone.AddComponent<Animator>());
+        var screen = Obj("phone", cellPhone.transform);
+        Set(phone, "phoneGO", screen);
+        foreach (var (field, name) in new[] { ("gameTimerText", "clock"), ("gameScore", "score"), ("playerKill", "kills"), ("playerDeaths", "deaths"),
+            ("weaponDamageLvl", "damage level"), ("weaponASpeedLvl", "speed level"), ("weaponRangeLvl", "range level"), ("upgradepoints", "points") })
+            Set(phone, field, Obj(name, screen.transform).AddComponent<Text>());
+        Set(phone, "addWeaponDmg", Button("damage", phone.UpgradeWeaponD, screen.transform));
+        Set(phone, "addWeaponAS", Button("speed", phone.UpgradeWeaponAS, screen.transform));
+        Set(phone, "addWeaponR", Button("range", phone.UpgradeWeaponR, screen.transform));
+        Button("disconnect", phone.DisconnectFromGame, screen.transform);
+
+        manager.clientGUI = Obj("clientGUI", player.transform);
+        var hud = manager.clientGUI.AddComponent<GUISystem>();
+        hud.playerManager = manager;
+        hud.playerHpText = Obj("hp", manager.clientGUI.transform).AddComponent<Text>();
+        hud.targetNameText = Obj("target", manager.clientGUI.transform).AddComponent<Text>();
+        hud.targetCurrentHp = Obj("target hp", manager.clientGUI.transform).AddComponent<Text>();
+        hud.targetMaxHp = Obj("target max hp", manager.clientGUI.transform).AddComponent<Text>();
+        manager.onWeaponGUI = Obj("weaponGUI", player.transform);
+        return player;
     }
 
     static GameObject Obj(string name, Transform parent = null, float x = 0, float y = 0, float z = 0, string tag = "Untagged", int layer = 0)
