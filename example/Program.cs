@@ -84,11 +84,16 @@ public class Game
         string state = NetworkServer.active ? NetworkClient.active ? "host" : "server" : NetworkClient.active ? "client" : "off";
         output.WriteLine("network: " + state + (state == "off" ? "" : $" {manager.networkAddress} port {manager.networkPort}"));
         var local = Object.FindObjectsOfType<PlayerManager>().FirstOrDefault(p => p.isLocalPlayer);
-        if (local != null) output.WriteLine($"camera: field of view {local.playerCamera.fieldOfView:F1}");
+        if (local != null)
+        {
+            var view = local.playerCamera.transform.forward;
+            output.WriteLine($"camera: field of view {local.playerCamera.fieldOfView:F1}, yaw {(Math.Atan2(view.x, view.z) * 180 / Math.PI + 360) % 360:F1}, pitch {Math.Asin(view.y) * 180 / Math.PI:F1}");
+        }
         output.WriteLine($"cursor: {Cursor.lockState}, {(Cursor.visible ? "visible" : "hidden")}");
         foreach (var tag in new[] { "Player", "specie", "giant" })
             foreach (var g in GameObject.FindGameObjectsWithTag(tag))
                 output.WriteLine($"{tag} {g.name} at {g.transform.position} HP " +
                     (tag == "Player" ? g.GetComponent<PlayerManager>().getCurrentHP : g.GetComponent<MobController>().getMobHp));
+        foreach (var shot in Object.FindObjectsOfType<baseProjectileBehavior>()) output.WriteLine($"shot {shot.name} at {shot.transform.position}");
     }
 }

@@ -47,6 +47,42 @@ static class Scenes
         var info = Obj("publicServerInfo").AddComponent<publicServerInfo>();
         Set(info, "gameState", state);
         info.gameTime = 5;
+
+        var sound = Obj("ambientSound");
+        sound.AddComponent<AudioSource>();
+        sound.AddComponent<audioEffect>().audios = Enumerable.Range(1, 3).Select(i => new AudioClip { name = "ambient" + i }).ToArray();
+        var grid = new Vector3[21 * 21];
+        for (int i = 0; i < grid.Length; i++) grid[i] = new Vector3(i % 21 * 10 - 100, 0, i / 21 * 10 - 100);
+        var sky = Obj("sky", null, 0, 80, 0);
+        sky.AddComponent<MeshFilter>().mesh = new Mesh { vertices = grid };
+        var generator = sky.AddComponent<generateSky>();
+        generator.gridSize = 21;
+        generator.secToGenerate = 3;
+    }
+
+    static GameObject Projectile(Transform assets, int level, GameObject explosion)
+    {
+        var shot = Obj("projectile" + level, assets);
+        shot.AddComponent<Rigidbody>();
+        var flight = shot.AddComponent<baseProjectileBehavior>();
+        flight.baseSpeed = 20;
+        flight.projectileDamage = 10 * level;
+        flight.angularVelocity = 360;
+        flight.maxRange = 20;
+        Set(flight, "explosionEffect", explosion);
+        var hit = Obj("hit", shot.transform, tag: "playerProjectile");
+        hit.AddComponent<onServerProjectile>();
+        flight.collider = hit.AddComponent<SphereCollider>();
+        flight.collider.isTrigger = true;
+        flight.collider.radius = 0.2f;
+        return shot;
+    }
+
+    static GameObject Effect(string name, Transform assets, float duration)
+    {
+        var effect = Obj(name, assets);
+        effect.AddComponent<ParticleSystem>().duration = duration;
+        return effect;
     }
 
     static GameObject Player(Transform assets)
@@ -59,6 +95,9 @@ static class Scenes
         move.moveSpeed = 5;
         move.horizontalInputName = "Horizontal";
         move.verticalInputName = "Vertical";
+        move.jumpFallOff = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.5f, 0));
+        move.jumpMultiplier = 10;
+        move.jumpKey = KeyCode.Space;
         manager.playerBody = player.AddComponent<MeshRenderer>();
         manager.listener = player.AddComponent<AudioListener>();
 
@@ -82,8 +121,12 @@ static class Scenes
         gun.gunMoveSpeed = 10;
         gun.camZoomSpeed = 10;
         manager.gunBarrelsTransform = new[] { Obj("gunBarrel", gun.transform, 0, 0, 0.8f).transform };
-        manager.projectilesPrefabs = new GameObject[0];
-        manager.gunFireEffects = new GameObject[0];
+        var explosion = Effect("explosion", assets, 0.5f);
+        explosion.AddComponent<destroyEffectOnEnd>();
+        manager.projectilesPrefabs = Enumerable.Range(1, 5).Select(level => Projectile(assets, level, explosion)).ToArray();
+        var flare = Effect("muzzleFlare", assets, 0.1f);
+        flare.AddComponent<flareBehavior>();
+        manager.gunFireEffects = new[] { flare };
 
         var cellPhone = Obj("cellPhone", head.transform);
         var phone = cellPhone.AddComponent<cellPhoneSystem>();
