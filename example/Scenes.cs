@@ -40,13 +40,21 @@ static class Scenes
         var assets = Obj("assets");
         assets.SetActive(false);
         var spawner = Obj("mobSpawner", null, 0, 30, 20).AddComponent<mobSpawner>();
-        spawner._object = new GameObject[0];
+        spawner._object = Mobs(assets.transform);
         var state = Obj("gameStateManager").AddComponent<gameStateManager>();
         state.spawner = spawner;
         state.toyBoxController = toyBox;
         var info = Obj("publicServerInfo").AddComponent<publicServerInfo>();
         Set(info, "gameState", state);
         info.gameTime = 5;
+        var ai = Obj("AIController", tag: "AIController").AddComponent<OnServerAIController>();
+        ai.gameState = state;
+        ai._resetInterval = 30;
+        ai._aiAreaDetection = Obj("areaDetection", null, 0, 0.75f, 0);
+        Area("westArea", ai._aiAreaDetection.transform, -20, 0, 40, 80).AddComponent<AreaUsage>();
+        var east = Area("eastArea", ai._aiAreaDetection.transform, 20, 0, 40, 80);
+        east.AddComponent<AreaUsage>()._subArea = Area("eastSubArea", east.transform, 0, 0, 10, 10);
+        Area("northArea", ai._aiAreaDetection.transform, 0, 60, 80, 40).AddComponent<AreaUsage>();
 
         var sound = Obj("ambientSound");
         sound.AddComponent<AudioSource>();
@@ -58,6 +66,73 @@ static class Scenes
         var generator = sky.AddComponent<generateSky>();
         generator.gridSize = 21;
         generator.secToGenerate = 3;
+    }
+
+    // A trigger box on layer 9, tagged AIDetector, from the ground up.
+    static GameObject Area(string name, Transform parent, float x, float z, float width, float depth)
+    {
+        var area = Obj(name, parent, x, 0, z, "AIDetector", 9);
+        var box = area.AddComponent<BoxCollider>();
+        box.size = new Vector3(width, 1.5f, depth);
+        box.isTrigger = true;
+        return area;
+    }
+
+    static GameObject[] Mobs(Transform assets)
+    {
+        var explosion = Trigger("meteorExplosion", assets, 3, 1, false);
+        explosion.AddComponent<meteorExplosionBehavior>();
+        var rock = Trigger("giantAttack", assets, 0.5f, 3, true);
+        var giant = rock.AddComponent<giant002AttackBehavior>();
+        (giant.attackSpeed, giant.attackDamge) = (10, 20);
+        var spit = Trigger("species001Attack", assets, 0.3f, 2, true);
+        var burst = spit.AddComponent<species001AttacBehavior>();
+        (burst.attackSpeed, burst.attackDamge) = (12, 5);
+        var blast = Trigger("species003Attack", assets, 3, 1, false);
+        blast.AddComponent<species003AttackEffect>().explosionDamage = 30;
+        var spike = Trigger("species005Attack", assets, 0.3f, 2, true);
+        var ring = spike.AddComponent<species005AttackBehavior>();
+        (ring.attackSpeed, ring.attackDamge) = (8, 5);
+        return new[]
+        {
+            Mob(assets, "giant02", MobController.mobType.giant02, "giant", 200, 50, 12, 3, 0, explosion, rock),
+            Mob(assets, "species001", MobController.mobType.species001, "specie", 60, 10, 10, 1.5f, 0.25f, explosion, spit),
+            Mob(assets, "species003", MobController.mobType.species003, "specie", 40, 15, 2.5f, 0, 0, explosion, blast),
+            Mob(assets, "species005", MobController.mobType.species005, "specie", 80, 20, 6, 2, 0, explosion, spike),
+        };
+    }
+
+    static GameObject Mob(Transform assets, string name, MobController.mobType type, string tag, float hp, int points, float range,
+        float timeToAttack, float attackInterval, GameObject explosion, GameObject attack)
+    {
+        var mob = Obj(name, assets, tag: tag, layer: 10);
+        var controller = mob.AddComponent<MobController>();
+        mob.AddComponent<MeshRenderer>();
+        mob.AddComponent<NavMeshAgent>().speed = 4;
+        var body = mob.AddComponent<BoxCollider>();
+        body.center = new Vector3(0, 1, 0);
+        body.size = new Vector3(1, 2, 1);
+        (controller.mobName, controller.mob, controller.maxHP, controller.mobKillPoints, controller.mobRange) = (name, type, hp, points, range);
+        (controller.timeToAttaque, controller.attackInterval) = (timeToAttack, attackInterval);
+        controller.targetPositionIdicator = Effect("targetIndicator", mob.transform, 1).GetComponent<ParticleSystem>();
+        controller.meteorSParticleSystem = Effect("meteor", mob.transform, 1).GetComponent<ParticleSystem>();
+        controller.targetPositionIdicator.loop = controller.meteorSParticleSystem.loop = true;
+        Set(controller, "explosionPrefab", explosion);
+        Set(controller, "mobAttackObject", attack);
+        controller.AIController = Obj("AIController", mob.transform);
+        var brain = controller.AIController.AddComponent<MobAiController>();
+        (brain._fallVelocity, brain._timeToFall) = (15, 2);
+        return mob;
+    }
+
+    // An attack or explosion: a trigger sphere lifted off its origin, particles, and a Rigidbody where it flies.
+    static GameObject Trigger(string name, Transform assets, float radius, float duration, bool flies)
+    {
+        var effect = Effect(name, assets, duration);
+        var sphere = effect.AddComponent<SphereCollider>();
+        (sphere.radius, sphere.isTrigger, sphere.center) = (radius, true, new Vector3(0, 0.6f, 0));
+        if (flies) effect.AddComponent<Rigidbody>();
+        return effect;
     }
 
     static GameObject Projectile(Transform assets, int level, GameObject explosion)

@@ -19,6 +19,24 @@ public class Play
         return output.ToString();
     }
 
+    // Runs the frames one at a time, calling back after each with its index.
+    public void Frames(int count, Action<int> each)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Do("wait 1");
+            each(i);
+        }
+    }
+
+    // Runs frames until done, at most the given number; returns how many ran.
+    public int Until(Func<bool> done, int most = 1000)
+    {
+        int frames = 0;
+        for (; frames < most && !done(); frames++) Do("wait 1");
+        return frames;
+    }
+
     // The value of a line "name: value" of the screen.
     public string Show(string name) =>
         Do("show").Split('\n').Select(l => l.TrimEnd('\r')).FirstOrDefault(l => l.StartsWith(name + ": "))?.Substring(name.Length + 2);

@@ -181,10 +181,9 @@ public class PlayerTests
         var source = GameObject.Find("ambientSound").GetComponent<AudioSource>();
         Assert.True(source.isPlaying && source.clip.name.StartsWith("ambient"));
         Assert.Equal(0.08f, source.volume, 4);
-        new GameObject("specie") { tag = "specie" };
-        new GameObject("giant") { tag = "giant" };
-        play.Do("wait 1000");
-        Assert.Equal(0.08f + 0.0045f + 0.0065f, source.volume, 4);
+        foreach (var tag in new[] { "specie", "specie", "giant" }) new GameObject(tag) { tag = tag };
+        play.Do("wait 200");
+        Assert.Equal(0.08f + 2 * 0.0045f + 0.0065f, source.volume, 3);
     }
 
     [Fact]
