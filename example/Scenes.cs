@@ -95,10 +95,10 @@ static class Scenes
         (ring.attackSpeed, ring.attackDamge) = (8, 5);
         return new[]
         {
-            Mob(assets, "giant02", MobController.mobType.giant02, "giant", 200, 50, 12, 3, 0, explosion, rock),
-            Mob(assets, "species001", MobController.mobType.species001, "specie", 60, 10, 10, 1.5f, 0.25f, explosion, spit),
-            Mob(assets, "species003", MobController.mobType.species003, "specie", 40, 15, 2.5f, 0, 0, explosion, blast),
-            Mob(assets, "species005", MobController.mobType.species005, "specie", 80, 20, 6, 2, 0, explosion, spike),
+            Mob(assets, "giant02", MobController.mobType.giant02, "giant", 100, 50, 12, 4, 0, explosion, rock),
+            Mob(assets, "species001", MobController.mobType.species001, "specie", 40, 10, 10, 1.5f, 0.25f, explosion, spit),
+            Mob(assets, "species003", MobController.mobType.species003, "specie", 30, 15, 2.5f, 0, 0, explosion, blast),
+            Mob(assets, "species005", MobController.mobType.species005, "specie", 50, 20, 6, 2, 0, explosion, spike),
         };
     }
 

@@ -25,7 +25,7 @@ public class MobTests
     [Fact]
     public void ShotsTakeTheMobsHpAndTheKillScores()
     {
-        Local.weaponD = 5;
+        Local.weaponD = 3;
         var mob = Spawn(1, Local.transform.position + new Vector3(0.4f, -1, 8));
         play.Do("down Mouse0", "wait 1", "up Mouse0", "wait 25");
         Assert.Equal(10f, mob.getMobHp);
@@ -39,7 +39,7 @@ public class MobTests
     {
         var mob = Spawn(0, Local.transform.position + new Vector3(0.4f, -1, 8));
         play.Do("wait 2");
-        Assert.Equal(("giant02", "200", "200"), (play.Show("target"), play.Show("target hp"), play.Show("target max hp")));
+        Assert.Equal(("giant02", "100", "100"), (play.Show("target"), play.Show("target hp"), play.Show("target max hp")));
         play.Do("axis Mouse X 1", "wait 20");
         Assert.Equal(("-----", "-----"), (play.Show("target"), play.Show("target hp")));
     }
@@ -215,5 +215,106 @@ public class MobTests
         Assert.Same(east.gameObject, ai.GetMostUsedArea);
         game.Do("wait 20");
         Assert.InRange(east.GetAreaUsedTime, 0f, 0.5f);
+    }
+
+    // The attacks of that kind that appear while the frames run.
+    List<T> Attacks<T>(int frames) where T : Component
+    {
+        var seen = new List<T>();
+        play.Frames(frames, i => seen.AddRange(Object.FindObjectsOfType<T>().Except(seen)));
+        return seen;
+    }
+
+    [Fact]
+    public void GiantThrowsAtThePlayerThenJumpsFallingFasterAndWaitingLess()
+    {
+        var mob = Fighter(0, Local.transform.position + new Vector3(0, -1, 8));
+        play.Until(() => Object.FindObjectsOfType<giant002AttackBehavior>().Length > 0, 150);
+        Assert.Equal((2, 18f, 3.4f), (Brain(mob).GetMobAIState, Brain(mob).ForceFallVelocity, mob.timeToAttaque));
+        play.Until(() => Object.FindObjectsOfType<giant002AttackBehavior>().Length == 0, 100);
+        Assert.Equal(80f, Local.getCurrentHP);
+    }
+
+    [Fact]
+    public void Species001FiresBurstsThatGrowByOneThenJumps()
+    {
+        var at = Local.transform.position + new Vector3(0, -1, 8);
+        var mob = Fighter(1, at);
+        var first = Attacks<species001AttacBehavior>(60);
+        Assert.Equal((1, 2), (first.Count, (int)Brain(mob).GetMobAIState));
+        mob.transform.position = at;
+        Brain(mob).ForceMobState = 1;
+        Assert.Equal(2, Attacks<species001AttacBehavior>(60).Except(first).Count());
+        Assert.Equal(2, Brain(mob).GetMobAIState);
+    }
+
+    [Fact]
+    public void Species003BlowsUpAndDiesAndItsBlastHurtsOnce()
+    {
+        var mob = Fighter(2, Local.transform.position + new Vector3(0, -1, 2));
+        int blasts = Attacks<species003AttackEffect>(20).Count;
+        Assert.DoesNotContain(mob, Mobs);
+        Assert.Equal(100f - 30 * blasts, Local.getCurrentHP);
+        play.Do("wait 60");
+        Assert.Equal(100f - 30 * blasts, Local.getCurrentHP);
+        Assert.Empty(Object.FindObjectsOfType<species003AttackEffect>());
+    }
+
+    [Fact]
+    public void Species005FiresEightShotsAroundThenJumpsAndAShotHurtsThePlayerItTouches()
+    {
+        var mob = Fighter(3, Local.transform.position + new Vector3(0, -1, 5));
+        var shots = Attacks<species005AttackBehavior>(60);
+        Assert.Equal(8, shots.Select(s => System.MathF.Round(s.transform.rotation.eulerAngles.y)).Distinct().Count());
+        play.Until(() => Brain(mob).GetMobAIState == 2, 100);
+        Assert.Equal(95f, Local.getCurrentHP);
+        Assert.Equal(7, Object.FindObjectsOfType<species005AttackBehavior>().Length);
+    }
+
+    [Fact]
+    public void ShotsGoOnTheTerrainWithoutHurtingAndWhenTheirParticlesEnd()
+    {
+        var prefab = GameObject.Find("mobSpawner").GetComponent<mobSpawner>()._object[1].GetComponent<MobController>();
+        var rock = (GameObject)typeof(MobController).GetField("mobAttackObject", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(prefab);
+        var down = Object.Instantiate(rock, new Vector3(10, 2, 10), Quaternion.Euler(90, 0, 0));
+        var up = Object.Instantiate(rock, new Vector3(10, 2, 10), Quaternion.Euler(-90, 0, 0));
+        play.Do("wait 10");
+        Assert.Equal(new[] { up.GetComponent<species001AttacBehavior>() }, Object.FindObjectsOfType<species001AttacBehavior>());
+        play.Do("wait 100");
+        Assert.Empty(Object.FindObjectsOfType<species001AttacBehavior>());
+        Assert.Equal(100f, Local.getCurrentHP);
+    }
+
+    [Fact]
+    public void DeathCountsAndRespawnsAtAStartPositionWithFullHp()
+    {
+        Local.transform.position = new Vector3(0, 1, 30);
+        Local.TakeDmg(30);
+        play.Do("wait 1");
+        Assert.Equal(70f, Local.getCurrentHP);
+        Local.TakeDmg(80);
+        play.Do("wait 2", "key Escape");
+        Assert.Equal((100f, "001"), (Local.getCurrentHP, play.Show("deaths")));
+        Assert.Contains(Local.transform.position, Object.FindObjectsOfType<UnityEngine.Networking.NetworkStartPosition>().Select(s => s.transform.position));
+    }
+
+    [Fact]
+    public void UpgradesSpendPointsAndTheNextShotFollowsTheLevels()
+    {
+        for (int i = 0; i < 3; i++) Local.AddUpgradepoint();
+        play.Do("key Escape", "click damage", "click speed", "click range");
+        Assert.Equal(("02", "02", "02", "00"), (play.Show("damage level"), play.Show("speed level"), play.Show("range level"), play.Show("points")));
+        play.Do("click damage", "key Escape", "down Mouse0", "wait 2");
+        var shot = Object.FindObjectsOfType<baseProjectileBehavior>().Single();
+        Assert.Equal(("projectile2(Clone)", 40f), (shot.name, shot.maxRange));
+    }
+
+    [Fact]
+    public void NoLevelGoesPastFive()
+    {
+        Local.weaponD = 5;
+        Local.AddUpgradepoint();
+        play.Do("key Escape", "click damage");
+        Assert.Equal(("05", "01"), (play.Show("damage level"), play.Show("points")));
     }
 }
