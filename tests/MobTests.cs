@@ -4,13 +4,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class MobTests
+public class MobTests : InGame
 {
-    readonly Play play = new Play();
-
-    public MobTests() => play.Do("click play", "key R", "wait 1");
-
-    static PlayerManager Local => GameObject.Find("playerID 1").GetComponent<PlayerManager>();
     static gameStateManager State => GameObject.Find("gameStateManager").GetComponent<gameStateManager>();
     static MobController[] Mobs => Object.FindObjectsOfType<MobController>();
     static MobAiController Brain(MobController mob) => mob.AIController.GetComponent<MobAiController>();

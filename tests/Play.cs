@@ -41,3 +41,13 @@ public class Play
     public string Show(string name) =>
         Do("show").Split('\n').Select(l => l.TrimEnd('\r')).FirstOrDefault(l => l.StartsWith(name + ": "))?.Substring(name.Length + 2);
 }
+
+// A hosted game that has started, with its local player.
+public abstract class InGame
+{
+    protected readonly Play play = new Play();
+
+    protected InGame() => play.Do("click play", "key R", "wait 1");
+
+    protected static PlayerManager Local => UnityEngine.GameObject.Find("playerID 1").GetComponent<PlayerManager>();
+}

@@ -3,13 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class PlayerTests
+public class PlayerTests : InGame
 {
-    readonly Play play = new Play();
-
-    public PlayerTests() => play.Do("click play", "key R", "wait 1");
-
-    static PlayerManager Local => GameObject.Find("playerID 1").GetComponent<PlayerManager>();
     static Vector3 At => Local.transform.position;
 
     float Walked(params string[] commands)
