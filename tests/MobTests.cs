@@ -212,14 +212,6 @@ public class MobTests : InGame
         Assert.InRange(east.GetAreaUsedTime, 0f, 0.5f);
     }
 
-    // The attacks of that kind that appear while the frames run.
-    List<T> Attacks<T>(int frames) where T : Component
-    {
-        var seen = new List<T>();
-        play.Frames(frames, i => seen.AddRange(Object.FindObjectsOfType<T>().Except(seen)));
-        return seen;
-    }
-
     [Fact]
     public void GiantThrowsAtThePlayerThenJumpsFallingFasterAndWaitingLess()
     {
@@ -235,11 +227,11 @@ public class MobTests : InGame
     {
         var at = Local.transform.position + new Vector3(0, -1, 8);
         var mob = Fighter(1, at);
-        var first = Attacks<species001AttacBehavior>(60);
+        var first = play.Appearing<species001AttacBehavior>(60).Select(a => a.item).ToList();
         Assert.Equal((1, 2), (first.Count, (int)Brain(mob).GetMobAIState));
         mob.transform.position = at;
         Brain(mob).ForceMobState = 1;
-        Assert.Equal(2, Attacks<species001AttacBehavior>(60).Except(first).Count());
+        Assert.Equal(2, play.Appearing<species001AttacBehavior>(60).Select(a => a.item).Except(first).Count());
         Assert.Equal(2, Brain(mob).GetMobAIState);
     }
 
@@ -247,7 +239,7 @@ public class MobTests : InGame
     public void Species003BlowsUpAndDiesAndItsBlastHurtsOnce()
     {
         var mob = Fighter(2, Local.transform.position + new Vector3(0, -1, 2));
-        int blasts = Attacks<species003AttackEffect>(20).Count;
+        int blasts = play.Appearing<species003AttackEffect>(20).Count;
         Assert.DoesNotContain(mob, Mobs);
         Assert.Equal(100f - 30 * blasts, Local.getCurrentHP);
         play.Do("wait 60");
@@ -259,8 +251,8 @@ public class MobTests : InGame
     public void Species005FiresEightShotsAroundThenJumpsAndAShotHurtsThePlayerItTouches()
     {
         var mob = Fighter(3, Local.transform.position + new Vector3(0, -1, 5));
-        var shots = Attacks<species005AttackBehavior>(60);
-        Assert.Equal(8, shots.Select(s => System.MathF.Round(s.transform.rotation.eulerAngles.y)).Distinct().Count());
+        var shots = play.Appearing<species005AttackBehavior>(60);
+        Assert.Equal(8, shots.Select(s => System.MathF.Round(s.item.transform.rotation.eulerAngles.y)).Distinct().Count());
         play.Until(() => Brain(mob).GetMobAIState == 2, 100);
         Assert.Equal(95f, Local.getCurrentHP);
         Assert.Equal(7, Object.FindObjectsOfType<species005AttackBehavior>().Length);

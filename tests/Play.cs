@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -27,6 +28,14 @@ public class Play
             Do("wait 1");
             each(i);
         }
+    }
+
+    // The objects of that kind that appear while the frames run, with the frame each first shows in.
+    public List<(T item, int frame)> Appearing<T>(int frames) where T : UnityEngine.Component
+    {
+        var seen = new List<(T item, int frame)>();
+        Frames(frames, i => seen.AddRange(UnityEngine.Object.FindObjectsOfType<T>().Where(t => seen.All(s => s.item != t)).Select(t => (t, i)).ToList()));
+        return seen;
     }
 
     // Runs frames until done, at most the given number; returns how many ran.

@@ -14,18 +14,6 @@ public class PlayerTests : InGame
         return Vector3.Distance(from, At);
     }
 
-    // The shots that leave while the commands run, with the frame each first shows.
-    List<(baseProjectileBehavior shot, int frame)> Shots(int frames)
-    {
-        var seen = new List<(baseProjectileBehavior, int)>();
-        for (int i = 0; i < frames; i++)
-        {
-            play.Do("wait 1");
-            foreach (var shot in Object.FindObjectsOfType<baseProjectileBehavior>().Where(s => seen.All(x => x.Item1 != s))) seen.Add((shot, i));
-        }
-        return seen;
-    }
-
     [Fact]
     public void MoveWalksAtMoveSpeedAndSprintsWithShift()
     {
@@ -85,10 +73,10 @@ public class PlayerTests : InGame
     public void ShootFiresFromTheBarrelOneChargeTimeApart()
     {
         play.Do("down Mouse0");
-        var shots = Shots(60);
+        var shots = play.Appearing<baseProjectileBehavior>(60);
         Assert.Equal(3, shots.Count);
         Assert.InRange(shots[1].frame - shots[0].frame, 25, 27);
-        var first = shots[0].shot;
+        var first = shots[0].item;
         Assert.Equal(1, first.shootByPlayerID);
         Assert.Equal(20f, first.maxRange);
         Assert.Equal("projectile1(Clone)", first.name);
@@ -100,16 +88,16 @@ public class PlayerTests : InGame
         Local.weaponS = 3;
         Local.weaponR = 2;
         play.Do("down Mouse0");
-        var shots = Shots(50);
+        var shots = play.Appearing<baseProjectileBehavior>(50);
         Assert.InRange(shots[2].frame - shots[1].frame, 15, 17);
-        Assert.Equal(40f, shots[0].shot.maxRange);
+        Assert.Equal(40f, shots[0].item.maxRange);
     }
 
     [Fact]
     public void NoShotLeavesWhileThePhoneIsOpen()
     {
         play.Do("key Escape", "down Mouse0");
-        Assert.Empty(Shots(30));
+        Assert.Empty(play.Appearing<baseProjectileBehavior>(30));
     }
 
     [Fact]
