@@ -28,6 +28,7 @@ public class Game
         Engine.scenes["online"] = Scenes.Online;
         Application.quitting += () => quit = true;
         SceneManager.LoadScene("menu");
+        Engine.Frame();
     }
 
     // Runs the commands until the input ends or the game quits.

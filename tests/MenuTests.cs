@@ -8,6 +8,7 @@ public class MenuTests
     public void OptionsButtonShowsAndHidesThePanel()
     {
         var play = new Play();
+        Assert.Equal("hidden", play.Show("options"));
         play.Do("click options");
         Assert.Equal("shown", play.Show("options"));
         play.Do("click options");

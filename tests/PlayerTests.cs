@@ -139,10 +139,10 @@ public class PlayerTests : InGame
         foreach (var line in new[] { "phone: shown", "clock: 05:00", "score: 0000", "kills: 000", "deaths: 000", "damage level: 01",
             "speed level: 01", "range level: 01", "points: 00", "cursor: None, visible" })
             Assert.Contains(line, screen);
-        play.Do("click damage", "click speed", "click range");
-        Assert.Equal(("01", "01", "01"), (play.Show("damage level"), play.Show("speed level"), play.Show("range level")));
         play.Do("key Escape");
         Assert.Equal("hidden", play.Show("phone"));
+        play.Do("key Escape", "click damage", "click speed", "click range");
+        Assert.Equal(("01", "01", "01"), (play.Show("damage level"), play.Show("speed level"), play.Show("range level")));
     }
 
     [Fact]
