@@ -112,6 +112,19 @@ public class MobTests : InGame
     }
 
     [Fact]
+    public void BlastsThatAShotTouchesFirstStillHurtThePlayerWhoWalksIn()
+    {
+        foreach (var (prefab, blast, damage) in new[] { (0, "explosionPrefab", 15f), (2, "mobAttackObject", 30f) })
+        {
+            var mob = GameObject.Find("mobSpawner").GetComponent<mobSpawner>()._object[prefab].GetComponent<MobController>();
+            float hp = Local.getCurrentHP;
+            Object.Instantiate(Field<GameObject>(mob, blast), Local.transform.position + new Vector3(0, -1, 4.5f), Quaternion.identity);
+            play.Do("down Mouse0", "wait 1", "up Mouse0", "wait 5", "axis Vertical 1", "wait 20", "axis Vertical 0");
+            Assert.Equal(hp - damage, Local.getCurrentHP);
+        }
+    }
+
+    [Fact]
     public void MeteorGoesForTheVisiblePlayerWithLeastHp()
     {
         var other = Object.Instantiate(Local.gameObject, new Vector3(-4, 1, 0), Quaternion.identity).GetComponent<PlayerManager>();

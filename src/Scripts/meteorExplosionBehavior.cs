@@ -32,8 +32,8 @@ public class meteorExplosionBehavior : NetworkBehaviour {
       if(other.tag == "Player")
       {
         other.GetComponent<PlayerManager>().TakeDmg(explosionDamage);
+        collider.enabled = false;
       }
-      collider.enabled = false;
     }
   }
 }

@@ -38,9 +38,8 @@ public class species003AttackEffect : NetworkBehaviour
             if (other.tag == "Player")
             {
                 other.GetComponent<PlayerManager>().TakeDmg(explosionDamage);
+                collider.enabled = false;
             }
-
-            collider.enabled = false;
         }
     }
 
