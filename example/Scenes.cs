@@ -86,7 +86,7 @@ static class Scenes
         var giant = rock.AddComponent<giant002AttackBehavior>();
         (giant.attackSpeed, giant.attackDamge) = (10, 20);
         var spit = Trigger("species001Attack", assets, 0.3f, 2, true);
-        var burst = spit.AddComponent<species001AttacBehavior>();
+        var burst = spit.AddComponent<species001AttackBehavior>();
         (burst.attackSpeed, burst.attackDamge) = (12, 5);
         var blast = Trigger("species003Attack", assets, 3, 1, false);
         blast.AddComponent<species003AttackEffect>().explosionDamage = 30;

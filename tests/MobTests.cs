@@ -240,11 +240,11 @@ public class MobTests : InGame
     {
         var at = Local.transform.position + new Vector3(0, -1, 8);
         var mob = Fighter(1, at);
-        var first = play.Appearing<species001AttacBehavior>(60).Select(a => a.item).ToList();
+        var first = play.Appearing<species001AttackBehavior>(60).Select(a => a.item).ToList();
         Assert.Equal((1, 2), (first.Count, (int)Brain(mob).GetMobAIState));
         mob.transform.position = at;
         Brain(mob).ForceMobState = 1;
-        Assert.Equal(2, play.Appearing<species001AttacBehavior>(60).Select(a => a.item).Except(first).Count());
+        Assert.Equal(2, play.Appearing<species001AttackBehavior>(60).Select(a => a.item).Except(first).Count());
         Assert.Equal(2, Brain(mob).GetMobAIState);
     }
 
@@ -279,9 +279,9 @@ public class MobTests : InGame
         var down = Object.Instantiate(rock, new Vector3(10, 2, 10), Quaternion.Euler(90, 0, 0));
         var up = Object.Instantiate(rock, new Vector3(10, 2, 10), Quaternion.Euler(-90, 0, 0));
         play.Do("wait 10");
-        Assert.Equal(new[] { up.GetComponent<species001AttacBehavior>() }, Object.FindObjectsOfType<species001AttacBehavior>());
+        Assert.Equal(new[] { up.GetComponent<species001AttackBehavior>() }, Object.FindObjectsOfType<species001AttackBehavior>());
         play.Do("wait 100");
-        Assert.Empty(Object.FindObjectsOfType<species001AttacBehavior>());
+        Assert.Empty(Object.FindObjectsOfType<species001AttackBehavior>());
         Assert.Equal(100f, Local.getCurrentHP);
     }
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Networking;
 
-public class species001AttacBehavior : NetworkBehaviour
+public class species001AttackBehavior : NetworkBehaviour
 {
     SphereCollider collider;
     ParticleSystem particle;
