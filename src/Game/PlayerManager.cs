@@ -301,7 +301,7 @@ public class PlayerManager : NetworkBehaviour
         playerHp -= dmgAmount;
         if (!isServer)
         {
-            CmdUpdatePlayerHP(playerHp);
+            CmdUpdatePlayerHP(dmgAmount);
         }
     }
     
@@ -426,11 +426,11 @@ public class PlayerManager : NetworkBehaviour
         NetworkServer.Spawn(anProjectile);
     }
 
-    //Update HP que utiliza ajusta se a instância for no servidor
+    //Update HP no servidor: aplica o dano recebido pelo cliente, nunca um valor de vida vindo dele
     [Command]
-    void CmdUpdatePlayerHP(float clientHP)
+    void CmdUpdatePlayerHP(float clientDmg)
     {
-        playerHp = clientHP;
+        playerHp -= Mathf.Max(clientDmg, 0);
     }
 
     //Update posicao, player rotation e camera rotation utilizado tanto

@@ -117,6 +117,7 @@ namespace UnityEngine
     {
         public static float Clamp01(float value) => Math.Clamp(value, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        public static float Max(float a, float b) => Math.Max(a, b);
         public static float Pow(float f, float p) => MathF.Pow(f, p);
     }
 }
