@@ -343,7 +343,8 @@ public class PlayerManager : NetworkBehaviour
     }
 
     // Assegura que o dano da arma não passe do limite de 5
-    public void UpgradeWeaponD()
+    [Command]
+    public void CmdUpgradeWeaponD()
     {
         if (weaponD < 5)
         {
@@ -352,7 +353,8 @@ public class PlayerManager : NetworkBehaviour
     }
 
     // Assegura que o range da arma não passe do limite de 5
-    public void UpgradeWeaponR()
+    [Command]
+    public void CmdUpgradeWeaponR()
     {
         if (weaponR < 5)
         {
@@ -361,7 +363,8 @@ public class PlayerManager : NetworkBehaviour
     }
 
     // Assegura que o ataque por segundo da arma não passe do limite de 5
-    public void UpgradeWeaponS()
+    [Command]
+    public void CmdUpgradeWeaponS()
     {
         if (weaponS < 5)
         {

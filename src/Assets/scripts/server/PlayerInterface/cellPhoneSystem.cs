@@ -99,7 +99,7 @@ public class cellPhoneSystem : MonoBehaviour
     {
         if (playerManager.GetWeaponDamage < 5)
         {
-            playerManager.UpgradeWeaponD();
+            playerManager.CmdUpgradeWeaponD();
             playerManager.UseUpgradePoint();
         }
             
@@ -108,7 +108,7 @@ public class cellPhoneSystem : MonoBehaviour
     {
         if (playerManager.GetWeaponAS < 5)
         {
-            playerManager.UpgradeWeaponS();
+            playerManager.CmdUpgradeWeaponS();
             playerManager.UseUpgradePoint();
         }
     }
@@ -116,7 +116,7 @@ public class cellPhoneSystem : MonoBehaviour
     {
         if (playerManager.GetWeaponR < 5)
         {
-            playerManager.UpgradeWeaponR();
+            playerManager.CmdUpgradeWeaponR();
             playerManager.UseUpgradePoint();
         }
             
