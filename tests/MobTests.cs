@@ -10,9 +10,11 @@ public class MobTests : InGame
     static MobController[] Mobs => Object.FindObjectsOfType<MobController>();
     static MobAiController Brain(MobController mob) => mob.AIController.GetComponent<MobAiController>();
 
-    // One of the spawner's prefabs (giant02, species001, species003, species005), placed by hand.
+    // One of the spawner's prefabs (giant02, species001, species003, species005), and one placed by hand.
+    static MobController Prefab(int prefab) => GameObject.Find("mobSpawner").GetComponent<mobSpawner>()._object[prefab].GetComponent<MobController>();
+
     static MobController Spawn(int prefab, Vector3 at) =>
-        Object.Instantiate(GameObject.Find("mobSpawner").GetComponent<mobSpawner>()._object[prefab], at, Quaternion.identity).GetComponent<MobController>();
+        Object.Instantiate(Prefab(prefab).gameObject, at, Quaternion.identity).GetComponent<MobController>();
 
     static T Field<T>(object target, string name) =>
         (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
@@ -116,9 +118,8 @@ public class MobTests : InGame
     {
         foreach (var (prefab, blast, damage) in new[] { (0, "explosionPrefab", 15f), (2, "mobAttackObject", 30f) })
         {
-            var mob = GameObject.Find("mobSpawner").GetComponent<mobSpawner>()._object[prefab].GetComponent<MobController>();
             float hp = Local.getCurrentHP;
-            Object.Instantiate(Field<GameObject>(mob, blast), Local.transform.position + new Vector3(0, -1, 4.5f), Quaternion.identity);
+            Object.Instantiate(Field<GameObject>(Prefab(prefab), blast), Local.transform.position + new Vector3(0, -1, 4.5f), Quaternion.identity);
             play.Do("down Mouse0", "wait 1", "up Mouse0", "wait 5", "axis Vertical 1", "wait 20", "axis Vertical 0");
             Assert.Equal(hp - damage, Local.getCurrentHP);
         }
@@ -274,8 +275,7 @@ public class MobTests : InGame
     [Fact]
     public void ShotsGoOnTheTerrainWithoutHurtingAndWhenTheirParticlesEnd()
     {
-        var prefab = GameObject.Find("mobSpawner").GetComponent<mobSpawner>()._object[1].GetComponent<MobController>();
-        var rock = (GameObject)typeof(MobController).GetField("mobAttackObject", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(prefab);
+        var rock = Field<GameObject>(Prefab(1), "mobAttackObject");
         var down = Object.Instantiate(rock, new Vector3(10, 2, 10), Quaternion.Euler(90, 0, 0));
         var up = Object.Instantiate(rock, new Vector3(10, 2, 10), Quaternion.Euler(-90, 0, 0));
         play.Do("wait 10");
