@@ -4,7 +4,7 @@ using UnityEngine.AI;
 using UnityEngine.Networking;
 
 
-public partial class MobAiController : MonoBehaviour {
+public class MobAiController : MonoBehaviour {
 
   /*States
    * 0 = Meteor State

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 
 [RequireComponent(typeof(MeshFilter))]
-public partial class generateSky : MonoBehaviour{
+public class generateSky : MonoBehaviour{
     MeshFilter filter;
 
     [Tooltip("Tem de ser quadrado (valor tem de ser impar)")]

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.AI;
 
-public partial class MobController : NetworkBehaviour
+public class MobController : NetworkBehaviour
 {
     public string mobName;
     public int mobKillPoints;

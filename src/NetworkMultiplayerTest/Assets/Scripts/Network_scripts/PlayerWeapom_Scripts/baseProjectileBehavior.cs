@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Networking;
 
-public partial class baseProjectileBehavior : NetworkBehaviour {
+public class baseProjectileBehavior : NetworkBehaviour {
 	[SyncVar]private bool isEnable;
 
 	private bool onServerBool;    
