@@ -52,7 +52,7 @@ public class OnServerAIController : NetworkBehaviour {
       {
         _aiAreaDetection.SetActive (true);
       }
-      CalclateMostUsedArea ();
+      CalculateMostUsedArea ();
 
       if (_timeToNextReset >= _resetInterval)
       {
@@ -66,7 +66,7 @@ public class OnServerAIController : NetworkBehaviour {
     }
 	}
 
-  void CalclateMostUsedArea ()
+  void CalculateMostUsedArea ()
   {
     _topTimeOnArea = 0.0f;
     foreach (GameObject aiArea in _aiAreaDetectors)

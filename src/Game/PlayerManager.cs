@@ -25,11 +25,11 @@ public class PlayerManager : NetworkBehaviour
     public int playerID;
 
     //Posicao, rotacao e rotacao da camera do player sincronizadas pelo servidor
-    [SyncVar(hook = "OnPlayerPositionChanger")]
+    [SyncVar(hook = "OnPlayerPositionChange")]
     private Vector3 playerPosition;
     [SyncVar(hook = "OnPlayerRotationChange")]
     private Quaternion playerRotation;
-    [SyncVar(hook = "OnPPlayerCameraRotationChange")]
+    [SyncVar(hook = "OnPlayerCameraRotationChange")]
     private Quaternion playerCameraRotation;
 
     // Referência as statudas das armas usando SyncVar
@@ -144,7 +144,7 @@ public class PlayerManager : NetworkBehaviour
         //O player local envia sua posicao e rotacoes ao servidor
         if (localPlayer)
         {
-            CmdUpdaPlayerPosition(transform.position, transform.rotation);
+            CmdUpdatePlayerPosition(transform.position, transform.rotation);
             CmdUpdateCameraRotation(playerCamera.transform.rotation);
         }
         else if (!isServer && !isLocalPlayer)
@@ -269,7 +269,7 @@ public class PlayerManager : NetworkBehaviour
     }
 
     //Retorna kills do player
-    public int GetplayerKills
+    public int GetPlayerKills
     {
         get
         {
@@ -394,7 +394,7 @@ public class PlayerManager : NetworkBehaviour
     public void UseUpgradePoint()
     {
         upgradepoints--;
-        CmdUpdateOnServerUpgradePoins(upgradepoints);
+        CmdUpdateOnServerUpgradePoints(upgradepoints);
     }
 
     #region Comandos
@@ -423,7 +423,7 @@ public class PlayerManager : NetworkBehaviour
         //Chama funcoes de setup no projetil instanciado.
         //Passando o id do player para que o projetil possa dar confirmação de kill 
         anProjectile.GetComponent<baseProjectileBehavior>().shootByPlayerID = playerID;
-        anProjectile.GetComponent<baseProjectileBehavior>().SetRangeMultiplyer(weaponR);
+        anProjectile.GetComponent<baseProjectileBehavior>().SetRangeMultiplier(weaponR);
 
         //Sincroniza a instancia no server
         NetworkServer.Spawn(anProjectile);
@@ -440,7 +440,7 @@ public class PlayerManager : NetworkBehaviour
     //Pelo objeto do player quanto pelo objeto da camera, com uso de syncvar
     //Para snapshot
     [Command]
-    void CmdUpdaPlayerPosition(Vector3 pPosition, Quaternion pRotation)
+    void CmdUpdatePlayerPosition(Vector3 pPosition, Quaternion pRotation)
     {
         playerPosition = pPosition;
         playerRotation = pRotation;
@@ -479,7 +479,7 @@ public class PlayerManager : NetworkBehaviour
 
     //Update up incremetnal no server e cliente que chamou a função
     [Command]
-    void CmdUpdateOnServerUpgradePoins(int uPoints)
+    void CmdUpdateOnServerUpgradePoints(int uPoints)
     {
         upgradepoints = uPoints;
     }
@@ -523,7 +523,7 @@ public class PlayerManager : NetworkBehaviour
 
     //Hooks de atualiza de rotação e posição utilizado tanto pelo player em update
     //Quanto pelo controler na camera, utilizam 3 pacotes
-    void OnPlayerPositionChanger(Vector3 pp)
+    void OnPlayerPositionChange(Vector3 pp)
     {
         //muda a posicao do player desde que a instancia seja remota
         if (!localPlayer)
@@ -557,7 +557,7 @@ public class PlayerManager : NetworkBehaviour
 
     //Atualiza a rotação da camera no cliente devido ao tranform nao ser compartilhado 
     //pela rede
-    void OnPPlayerCameraRotationChange(Quaternion pCR)
+    void OnPlayerCameraRotationChange(Quaternion pCR)
     {
 
         if (!localPlayer && isServer)

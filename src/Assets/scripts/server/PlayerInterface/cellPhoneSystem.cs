@@ -63,7 +63,7 @@ public class cellPhoneSystem : MonoBehaviour
 
         gameTimerText.text = TimeSpan.FromSeconds(serverInfo.GetGameCountDown).Minutes.ToString("00") + ":" + TimeSpan.FromSeconds(serverInfo.GetGameCountDown).Seconds.ToString("00");
         gameScore.text = serverInfo.GetGameScore.ToString("0000");
-        playerKill.text = playerManager.GetplayerKills.ToString("000");
+        playerKill.text = playerManager.GetPlayerKills.ToString("000");
         playerDeaths.text = playerManager.GetPlayerDeaths.ToString("000");
         weaponDamageLvl.text = playerManager.GetWeaponDamage.ToString("00");
         weaponASpeedLvl.text = playerManager.GetWeaponAS.ToString("00");

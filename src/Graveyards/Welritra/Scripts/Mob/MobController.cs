@@ -77,7 +77,7 @@ public class MobController : NetworkBehaviour
             RpcUpdateMobHp(currentHP);
             //buscar controle de mob no abject do game controler
             mobAiController = AIController.GetComponent<MobAiController>();
-            RpcupdateMobState(mobAiController.GetMobAIState);
+            RpcUpdateMobState(mobAiController.GetMobAIState);
             mobSpawn = GameObject.Find("mobSpawner").transform;
             mobIsMoving = mobAiController.IsMobMoving;
             RpcUpdateMobIsMoving(mobIsMoving);
@@ -94,7 +94,7 @@ public class MobController : NetworkBehaviour
         {
             mobAiController.Update();
             currentMobState = mobAiController.GetMobAIState;
-            RpcupdateMobState(currentMobState);
+            RpcUpdateMobState(currentMobState);
             if(currentMobState == 0)
             {
                 targetPosition = mobAiController.GetTargetPosition;
@@ -158,7 +158,7 @@ public class MobController : NetworkBehaviour
     }
 
     [ClientRpc]
-    void RpcupdateMobState(short mobState)
+    void RpcUpdateMobState(short mobState)
     {
         if (!isServer)
             currentMobState = mobState;

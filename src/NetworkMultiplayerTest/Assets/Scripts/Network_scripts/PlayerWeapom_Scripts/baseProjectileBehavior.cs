@@ -5,7 +5,7 @@ public class baseProjectileBehavior : NetworkBehaviour {
 	[SyncVar]private bool isEnable;
 
 	private bool onServerBool;    
-	private Transform projectileTranform;
+	private Transform projectileTransform;
 
 	[Header("velocidade do Projectil")]
     public float baseSpeed = 10f;
@@ -31,8 +31,8 @@ public class baseProjectileBehavior : NetworkBehaviour {
 	void Start () {
 		onServerBool = isServer;
 		isEnable = true;
-		projectileTranform = transform;
-		oldPosition = projectileTranform.position;
+		projectileTransform = transform;
+		oldPosition = projectileTransform.position;
 		traveledDistance = 0;
 	}
 	
@@ -53,18 +53,18 @@ public class baseProjectileBehavior : NetworkBehaviour {
 			Destroy(collider);
 		}
 
-		projectileTranform.position += projectileTranform.forward * baseSpeed * Time.deltaTime;
-		projectileTranform.Rotate(0,0,angularVelocity*Time.deltaTime, Space.Self);
+		projectileTransform.position += projectileTransform.forward * baseSpeed * Time.deltaTime;
+		projectileTransform.Rotate(0,0,angularVelocity*Time.deltaTime, Space.Self);
 		CalculateTraveledDistance();
 	}
 
-	public void SetRangeMultiplyer(float rangeMult){
+	public void SetRangeMultiplier(float rangeMult){
 		maxRange *= rangeMult;
 	}
 
 	void CalculateTraveledDistance(){
-		traveledDistance += Vector3.Distance(oldPosition, projectileTranform.position);
-		oldPosition = projectileTranform.position;
+		traveledDistance += Vector3.Distance(oldPosition, projectileTransform.position);
+		oldPosition = projectileTransform.position;
 		if(traveledDistance >= maxRange){
 			isEnable = false;
 		}
@@ -83,7 +83,7 @@ public class baseProjectileBehavior : NetworkBehaviour {
 
 	public Vector3 GetCurrentPosition{
 		get{
-			return projectileTranform.position;
+			return projectileTransform.position;
 		}
 	}
 	public Vector3 GetOldPosition{
