@@ -410,7 +410,7 @@ public class PlayerManager : NetworkBehaviour
     void CmdBulletSpawn()
     {
         //Instancia o efeito do disparo
-        GameObject bulletFire = Instantiate(gunFireEffects[0], GetCurrentGunBarrel().position, GetCurrentGunBarrel().rotation) as GameObject;
+        GameObject bulletFire = Instantiate(gunFireEffects[0], GetCurrentGunBarrel().position, GetCurrentGunBarrel().rotation);
 
         //Sincroniza a instancia do efeito
         NetworkServer.Spawn(bulletFire);
@@ -418,7 +418,7 @@ public class PlayerManager : NetworkBehaviour
         //Instancia o projetil na posicao do cano da arma
         //collider com o player nao considerado colisao pois é ativado depois que
         //o projetil sai do cano.
-        GameObject anProjectile = Instantiate(projectilesPrefabs[weaponD -1],GetCurrentGunBarrel().position, bulletFire.transform.rotation) as GameObject;
+        GameObject anProjectile = Instantiate(projectilesPrefabs[weaponD -1],GetCurrentGunBarrel().position, bulletFire.transform.rotation);
 
         //Chama funcoes de setup no projetil instanciado.
         //Passando o id do player para que o projetil possa dar confirmação de kill 

@@ -50,8 +50,7 @@ public class generateSky : MonoBehaviour{
     }
 
     void UpdateMesh(){
-        vertex.Clear();
-        vertex = filter.mesh.vertices.OfType<Vector3>().ToList();
+        vertex = filter.mesh.vertices.ToList();
         int count = 0;
         for (int i = 0; i < gridSize; i++){
             for (int j = 0; j < gridSize; j++){
@@ -152,8 +151,7 @@ public class generateSky : MonoBehaviour{
     }
 
     void Generate(){
-        vertex = new List<Vector3>();
-        vertex = filter.mesh.vertices.OfType<Vector3>().ToList();
+        vertex = filter.mesh.vertices.ToList();
         int count = 0;
         for (int i = 0; i < gridSize; i++){
             for (int j = 0; j < gridSize; j++){

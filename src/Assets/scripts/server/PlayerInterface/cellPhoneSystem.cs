@@ -39,8 +39,6 @@ public class cellPhoneSystem : MonoBehaviour
     private Animator phoneAnimator;
 
     // Start is called before the first frame update
-
-    int min, sec = new int();
     void Start()
     {
         playerManager = GetComponentInParent<PlayerManager>();
