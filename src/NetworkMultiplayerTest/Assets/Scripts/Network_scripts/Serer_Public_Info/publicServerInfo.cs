@@ -28,9 +28,9 @@ public class publicServerInfo : NetworkBehaviour
 		if(!isServer) return;
 		
 		//tempo do jogo
-		//passo 2: digital deve iniciar a contagem
+		//digital deve iniciar a contagem
 		if(gameTimeInSeconds > 0){
-			//passo 3: se nao houver nenhum inimigo vivo, parar de descontar
+			//se nao houver nenhum inimigo vivo, parar de descontar
 			if((GameObject.FindGameObjectsWithTag("specie").Length == 0) &&
 				(GameObject.FindGameObjectsWithTag("giant").Length == 0)){
 			}else{
